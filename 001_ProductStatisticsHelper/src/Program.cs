@@ -7,9 +7,8 @@ namespace ProductStatisticsHelper
 		public static void Main(string[] Args)
 		{
             Console.WriteLine("ProductStatisticsHelper started.");
-			// Any first argument other than "-install" or "-uninstall" passes this check when at
-			// least two arguments are given, does nothing, and still prints "Success".
 			if (Args.Length < 2 ||
+				(Args[0] != "-install" && Args[0] != "-uninstall") ||
 				(Args[0] == "-install" && Args.Length != 3) || 
 				((Args[0] == "-uninstall") && Args.Length != 2))
 			{
