@@ -24,6 +24,7 @@ using Application = System.Windows.Application;
 using ContextMenuItem = AppLib.ContextMenuItem;
 using MessageBox = System.Windows.MessageBox;
 using serverModelLib;
+using Settings = AppLib.Settings;
 
 namespace ControlPanel
 {

@@ -121,6 +121,12 @@ namespace AppLib
                 var state = Login(host, port, username, password, ref error);
                 Raise(() =>
                 {
+                    // The timer is made here, so that it ticks on the caller's thread.
+                    if (state == MainState.Connected && IsConnected)
+                    {
+                        _keepAliveTimer = _timerFactory.CreateTimer(_keepAliveSendingPeriod, KeepAlive);
+                        _keepAliveTimer.Start();
+                    }
                     IsConnecting = false;
                     ConnectingCompleted?.Invoke(state, error);
                 });
@@ -195,8 +201,6 @@ namespace AppLib
             Mapper?.Attach(protocol);
             protocol.Closed += OnClosedByHost;
             IsConnected = true;
-            _keepAliveTimer = _timerFactory.CreateTimer(_keepAliveSendingPeriod, KeepAlive);
-            _keepAliveTimer.Start();
             return MainState.Connected;
         }
 

@@ -47,6 +47,7 @@ namespace SharedStrings
         public static string DB_UNKNOWN { get { return ResourceManager.GetString("DB_UNKNOWN", Culture); } }
         public static string DateTimeType { get { return ResourceManager.GetString("DateTimeType", Culture); } }
         public static string DateType { get { return ResourceManager.GetString("DateType", Culture); } }
+        public static string DbHasErrors { get { return ResourceManager.GetString("DbHasErrors", Culture); } }
         public static string Deactivation { get { return ResourceManager.GetString("Deactivation", Culture); } }
         public static string DeleteGroup { get { return ResourceManager.GetString("DeleteGroup", Culture); } }
         public static string DeleteLift { get { return ResourceManager.GetString("DeleteLift", Culture); } }
@@ -75,7 +76,9 @@ namespace SharedStrings
         public static string IntegerType { get { return ResourceManager.GetString("IntegerType", Culture); } }
         public static string Intercom { get { return ResourceManager.GetString("Intercom", Culture); } }
         public static string Intercoms { get { return ResourceManager.GetString("Intercoms", Culture); } }
+        public static string Interrupt { get { return ResourceManager.GetString("Interrupt", Culture); } }
         public static string InvalidTimeFormat { get { return ResourceManager.GetString("InvalidTimeFormat", Culture); } }
+        public static string InvalidValue { get { return ResourceManager.GetString("InvalidValue", Culture); } }
         public static string Ipv4Type { get { return ResourceManager.GetString("Ipv4Type", Culture); } }
         public static string Ipv6Type { get { return ResourceManager.GetString("Ipv6Type", Culture); } }
         public static string L8_LN_SYS_ERROR_FLAG_UNIT_MISSING { get { return ResourceManager.GetString("L8_LN_SYS_ERROR_FLAG_UNIT_MISSING", Culture); } }
@@ -114,9 +117,20 @@ namespace SharedStrings
         public static string MainMenuViewModel_Navigator_AccessErrorTitle { get { return ResourceManager.GetString("MainMenuViewModel_Navigator_AccessErrorTitle", Culture); } }
         public static string MainMenu_LoadCallsFromArchive { get { return ResourceManager.GetString("MainMenu_LoadCallsFromArchive", Culture); } }
         public static string Map { get { return ResourceManager.GetString("Map", Culture); } }
+        public static string MenuAbout { get { return ResourceManager.GetString("MenuAbout", Culture); } }
+        public static string MenuCzech { get { return ResourceManager.GetString("MenuCzech", Culture); } }
+        public static string MenuEnglish { get { return ResourceManager.GetString("MenuEnglish", Culture); } }
+        public static string MenuExit { get { return ResourceManager.GetString("MenuExit", Culture); } }
+        public static string MenuFile { get { return ResourceManager.GetString("MenuFile", Culture); } }
+        public static string MenuGeneral { get { return ResourceManager.GetString("MenuGeneral", Culture); } }
+        public static string MenuHelp { get { return ResourceManager.GetString("MenuHelp", Culture); } }
+        public static string MenuLanguage { get { return ResourceManager.GetString("MenuLanguage", Culture); } }
+        public static string MenuSave { get { return ResourceManager.GetString("MenuSave", Culture); } }
+        public static string MenuTemplates { get { return ResourceManager.GetString("MenuTemplates", Culture); } }
         public static string No { get { return ResourceManager.GetString("No", Culture); } }
         public static string Ok { get { return ResourceManager.GetString("Ok", Culture); } }
         public static string OpenFileDialogLogsFilter { get { return ResourceManager.GetString("OpenFileDialogLogsFilter", Culture); } }
+        public static string OpenNewWindow { get { return ResourceManager.GetString("OpenNewWindow", Culture); } }
         public static string OutGet { get { return ResourceManager.GetString("OutGet", Culture); } }
         public static string Password { get { return ResourceManager.GetString("Password", Culture); } }
         public static string PasswordType { get { return ResourceManager.GetString("PasswordType", Culture); } }

@@ -1,0 +1,11 @@
+namespace pclibCS.External
+{
+    /// <summary>Level of a central unit's log record.</summary>
+    public enum ELnLogLevel
+    {
+        Error,
+        Warning,
+        Info,
+        Debug
+    }
+}
