@@ -51,6 +51,8 @@ namespace CentralViewLib.LnLogs
         public LogView()
         {
             InitializeComponent();
+            // The view model's find scrolls the found record into view through this page.
+            DataContextChanged += (s, e) => { if (e.NewValue is LnAllLogsViewModel vm) vm.EnsureVisible = EnsureVisible; };
         }
 
         public void EnsureVisible(LnLogRecordViewModel record)

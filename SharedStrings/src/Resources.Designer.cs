@@ -18,19 +18,29 @@ namespace SharedStrings
 
         public static CultureInfo Culture { get; set; }
 
+        public static string Actions { get { return ResourceManager.GetString("Actions", Culture); } }
         public static string Activation { get { return ResourceManager.GetString("Activation", Culture); } }
+        public static string AddAction { get { return ResourceManager.GetString("AddAction", Culture); } }
+        public static string AddBehaviour { get { return ResourceManager.GetString("AddBehaviour", Culture); } }
         public static string AppNameControlPanel { get { return ResourceManager.GetString("AppNameControlPanel", Culture); } }
         public static string AuthorizationError { get { return ResourceManager.GetString("AuthorizationError", Culture); } }
         public static string AuthorizationHostError { get { return ResourceManager.GetString("AuthorizationHostError", Culture); } }
         public static string AuthorizationLicError { get { return ResourceManager.GetString("AuthorizationLicError", Culture); } }
         public static string AuthorizationLicSuggestion { get { return ResourceManager.GetString("AuthorizationLicSuggestion", Culture); } }
         public static string AuthorizationSuggestion { get { return ResourceManager.GetString("AuthorizationSuggestion", Culture); } }
+        public static string Autoscroll { get { return ResourceManager.GetString("Autoscroll", Culture); } }
+        public static string Behaviours { get { return ResourceManager.GetString("Behaviours", Culture); } }
         public static string Calls { get { return ResourceManager.GetString("Calls", Culture); } }
         public static string Camera { get { return ResourceManager.GetString("Camera", Culture); } }
         public static string Cancel { get { return ResourceManager.GetString("Cancel", Culture); } }
         public static string Car { get { return ResourceManager.GetString("Car", Culture); } }
         public static string CloseApp { get { return ResourceManager.GetString("CloseApp", Culture); } }
         public static string CloseAppQuestion { get { return ResourceManager.GetString("CloseAppQuestion", Culture); } }
+        public static string CollapseAll { get { return ResourceManager.GetString("CollapseAll", Culture); } }
+        public static string Colour { get { return ResourceManager.GetString("Colour", Culture); } }
+        public static string ColumnName { get { return ResourceManager.GetString("ColumnName", Culture); } }
+        public static string ColumnType { get { return ResourceManager.GetString("ColumnType", Culture); } }
+        public static string ColumnValue { get { return ResourceManager.GetString("ColumnValue", Culture); } }
         public static string Compact { get { return ResourceManager.GetString("Compact", Culture); } }
         public static string Connect { get { return ResourceManager.GetString("Connect", Culture); } }
         public static string ConnectToServer { get { return ResourceManager.GetString("ConnectToServer", Culture); } }
@@ -49,12 +59,21 @@ namespace SharedStrings
         public static string DateType { get { return ResourceManager.GetString("DateType", Culture); } }
         public static string DbHasErrors { get { return ResourceManager.GetString("DbHasErrors", Culture); } }
         public static string Deactivation { get { return ResourceManager.GetString("Deactivation", Culture); } }
+        public static string DeleteAction { get { return ResourceManager.GetString("DeleteAction", Culture); } }
+        public static string DeleteBehaviour { get { return ResourceManager.GetString("DeleteBehaviour", Culture); } }
         public static string DeleteGroup { get { return ResourceManager.GetString("DeleteGroup", Culture); } }
         public static string DeleteLift { get { return ResourceManager.GetString("DeleteLift", Culture); } }
         public static string DeleteRole { get { return ResourceManager.GetString("DeleteRole", Culture); } }
         public static string DeleteUser { get { return ResourceManager.GetString("DeleteUser", Culture); } }
+        public static string Detail { get { return ResourceManager.GetString("Detail", Culture); } }
+        public static string Dhcp { get { return ResourceManager.GetString("Dhcp", Culture); } }
+        public static string DownloadImage { get { return ResourceManager.GetString("DownloadImage", Culture); } }
+        public static string EditCamera { get { return ResourceManager.GetString("EditCamera", Culture); } }
         public static string EmailServerMenu { get { return ResourceManager.GetString("EmailServerMenu", Culture); } }
+        public static string EndChecking { get { return ResourceManager.GetString("EndChecking", Culture); } }
+        public static string ExpandAll { get { return ResourceManager.GetString("ExpandAll", Culture); } }
         public static string ExportUnderlineE { get { return ResourceManager.GetString("ExportUnderlineE", Culture); } }
+        public static string FilterByValue { get { return ResourceManager.GetString("FilterByValue", Culture); } }
         public static string FindViewContinue { get { return ResourceManager.GetString("FindViewContinue", Culture); } }
         public static string FindViewFind { get { return ResourceManager.GetString("FindViewFind", Culture); } }
         public static string FindViewNotFound { get { return ResourceManager.GetString("FindViewNotFound", Culture); } }
@@ -63,6 +82,7 @@ namespace SharedStrings
         public static string FiremanCar { get { return ResourceManager.GetString("FiremanCar", Culture); } }
         public static string FitToPageBody { get { return ResourceManager.GetString("FitToPageBody", Culture); } }
         public static string FitToPageHead { get { return ResourceManager.GetString("FitToPageHead", Culture); } }
+        public static string FwVersion { get { return ResourceManager.GetString("FwVersion", Culture); } }
         public static string Groups { get { return ResourceManager.GetString("Groups", Culture); } }
         public static string Host { get { return ResourceManager.GetString("Host", Culture); } }
         public static string HwSetup { get { return ResourceManager.GetString("HwSetup", Culture); } }
@@ -73,6 +93,7 @@ namespace SharedStrings
         public static string InCall { get { return ResourceManager.GetString("InCall", Culture); } }
         public static string IncompatibleOpponentVersion { get { return ResourceManager.GetString("IncompatibleOpponentVersion", Culture); } }
         public static string IncompatibleOpponentVersionSuggestion { get { return ResourceManager.GetString("IncompatibleOpponentVersionSuggestion", Culture); } }
+        public static string Inputs { get { return ResourceManager.GetString("Inputs", Culture); } }
         public static string IntegerType { get { return ResourceManager.GetString("IntegerType", Culture); } }
         public static string Intercom { get { return ResourceManager.GetString("Intercom", Culture); } }
         public static string Intercoms { get { return ResourceManager.GetString("Intercoms", Culture); } }
@@ -98,6 +119,7 @@ namespace SharedStrings
         public static string LiftsSurveillanceHintUnknown { get { return ResourceManager.GetString("LiftsSurveillanceHintUnknown", Culture); } }
         public static string LiftsSurveillanceStart { get { return ResourceManager.GetString("LiftsSurveillanceStart", Culture); } }
         public static string LnLogsRepositoryOpeningBusyString { get { return ResourceManager.GetString("LnLogsRepositoryOpeningBusyString", Culture); } }
+        public static string LoadCfg { get { return ResourceManager.GetString("LoadCfg", Culture); } }
         public static string LogView_find { get { return ResourceManager.GetString("LogView_find", Culture); } }
         public static string LogView_findnext { get { return ResourceManager.GetString("LogView_findnext", Culture); } }
         public static string Logout { get { return ResourceManager.GetString("Logout", Culture); } }
@@ -127,20 +149,28 @@ namespace SharedStrings
         public static string MenuLanguage { get { return ResourceManager.GetString("MenuLanguage", Culture); } }
         public static string MenuSave { get { return ResourceManager.GetString("MenuSave", Culture); } }
         public static string MenuTemplates { get { return ResourceManager.GetString("MenuTemplates", Culture); } }
+        public static string Message { get { return ResourceManager.GetString("Message", Culture); } }
+        public static string Modules { get { return ResourceManager.GetString("Modules", Culture); } }
         public static string No { get { return ResourceManager.GetString("No", Culture); } }
         public static string Ok { get { return ResourceManager.GetString("Ok", Culture); } }
         public static string OpenFileDialogLogsFilter { get { return ResourceManager.GetString("OpenFileDialogLogsFilter", Culture); } }
         public static string OpenNewWindow { get { return ResourceManager.GetString("OpenNewWindow", Culture); } }
         public static string OutGet { get { return ResourceManager.GetString("OutGet", Culture); } }
+        public static string Outputs { get { return ResourceManager.GetString("Outputs", Culture); } }
         public static string Password { get { return ResourceManager.GetString("Password", Culture); } }
         public static string PasswordType { get { return ResourceManager.GetString("PasswordType", Culture); } }
         public static string Port { get { return ResourceManager.GetString("Port", Culture); } }
+        public static string PrintScheme { get { return ResourceManager.GetString("PrintScheme", Culture); } }
+        public static string PrintText { get { return ResourceManager.GetString("PrintText", Culture); } }
         public static string ProductStatisticsEnable { get { return ResourceManager.GetString("ProductStatisticsEnable", Culture); } }
         public static string ProductStatisticsText { get { return ResourceManager.GetString("ProductStatisticsText", Culture); } }
         public static string ProductStatisticsWindowTitle { get { return ResourceManager.GetString("ProductStatisticsWindowTitle", Culture); } }
         public static string ProtocolVersionError { get { return ResourceManager.GetString("ProtocolVersionError", Culture); } }
         public static string ProtocolVersionErrorSugg { get { return ResourceManager.GetString("ProtocolVersionErrorSugg", Culture); } }
         public static string Ready { get { return ResourceManager.GetString("Ready", Culture); } }
+        public static string RealTimeData { get { return ResourceManager.GetString("RealTimeData", Culture); } }
+        public static string Refresh { get { return ResourceManager.GetString("Refresh", Culture); } }
+        public static string ReloadFromDevice { get { return ResourceManager.GetString("ReloadFromDevice", Culture); } }
         public static string ReqAndMissing { get { return ResourceManager.GetString("ReqAndMissing", Culture); } }
         public static string ReqAndOk { get { return ResourceManager.GetString("ReqAndOk", Culture); } }
         public static string RequiredAndConnected { get { return ResourceManager.GetString("RequiredAndConnected", Culture); } }
@@ -150,11 +180,13 @@ namespace SharedStrings
         public static string RescueEnd { get { return ResourceManager.GetString("RescueEnd", Culture); } }
         public static string ResetFilters { get { return ResourceManager.GetString("ResetFilters", Culture); } }
         public static string Roles { get { return ResourceManager.GetString("Roles", Culture); } }
+        public static string SaveCfg { get { return ResourceManager.GetString("SaveCfg", Culture); } }
         public static string SaveDataConfirmation { get { return ResourceManager.GetString("SaveDataConfirmation", Culture); } }
         public static string SaveDataConfirmationSugg { get { return ResourceManager.GetString("SaveDataConfirmationSugg", Culture); } }
         public static string SavingDb { get { return ResourceManager.GetString("SavingDb", Culture); } }
         public static string SendSMS { get { return ResourceManager.GetString("SendSMS", Culture); } }
         public static string SendSysMsg { get { return ResourceManager.GetString("SendSysMsg", Culture); } }
+        public static string SerialNumber { get { return ResourceManager.GetString("SerialNumber", Culture); } }
         public static string Server_MainWindowViewModel_License { get { return ResourceManager.GetString("Server_MainWindowViewModel_License", Culture); } }
         public static string Server_PlansManagerView_AddPlan { get { return ResourceManager.GetString("Server_PlansManagerView_AddPlan", Culture); } }
         public static string Server_PlansManagerView_ChangePlan { get { return ResourceManager.GetString("Server_PlansManagerView_ChangePlan", Culture); } }
@@ -173,9 +205,15 @@ namespace SharedStrings
         public static string Shaft { get { return ResourceManager.GetString("Shaft", Culture); } }
         public static string ShaftAntivandal { get { return ResourceManager.GetString("ShaftAntivandal", Culture); } }
         public static string ShortTimeFormat { get { return ResourceManager.GetString("ShortTimeFormat", Culture); } }
+        public static string Show { get { return ResourceManager.GetString("Show", Culture); } }
+        public static string ShowGroups { get { return ResourceManager.GetString("ShowGroups", Culture); } }
+        public static string ShowLevels { get { return ResourceManager.GetString("ShowLevels", Culture); } }
+        public static string ShowTimestamps { get { return ResourceManager.GetString("ShowTimestamps", Culture); } }
+        public static string StartChecking { get { return ResourceManager.GetString("StartChecking", Culture); } }
         public static string StatusCall { get { return ResourceManager.GetString("StatusCall", Culture); } }
         public static string StringType { get { return ResourceManager.GetString("StringType", Culture); } }
         public static string Surveillance { get { return ResourceManager.GetString("Surveillance", Culture); } }
+        public static string SystemErrors { get { return ResourceManager.GetString("SystemErrors", Culture); } }
         public static string TelephoneNrType { get { return ResourceManager.GetString("TelephoneNrType", Culture); } }
         public static string TimeIntervalType { get { return ResourceManager.GetString("TimeIntervalType", Culture); } }
         public static string TimeType { get { return ResourceManager.GetString("TimeType", Culture); } }
@@ -185,6 +223,7 @@ namespace SharedStrings
         public static string Unknown { get { return ResourceManager.GetString("Unknown", Culture); } }
         public static string Upgrading { get { return ResourceManager.GetString("Upgrading", Culture); } }
         public static string UsbPassword { get { return ResourceManager.GetString("UsbPassword", Culture); } }
+        public static string UseColors { get { return ResourceManager.GetString("UseColors", Culture); } }
         public static string Username { get { return ResourceManager.GetString("Username", Culture); } }
         public static string Users { get { return ResourceManager.GetString("Users", Culture); } }
         public static string Yes { get { return ResourceManager.GetString("Yes", Culture); } }

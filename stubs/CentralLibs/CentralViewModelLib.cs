@@ -373,7 +373,13 @@ namespace CentralViewModelLib.Notifications.ViewModels
         }
 
         public ObservableCollection<IOAction> Notifications { get; } = new ObservableCollection<IOAction>();
-        public IOAction SelectedNotification { get; set; }
+        private IOAction _selectedNotification;
+
+        public IOAction SelectedNotification
+        {
+            get { return _selectedNotification; }
+            set { _selectedNotification = value; OnPropertyChanged("SelectedNotification"); }
+        }
         public RelayCommand AddBehaviourCmd { get; private set; }
         public RelayCommand DeleteBehaviourCmd { get; private set; }
     }

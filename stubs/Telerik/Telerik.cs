@@ -123,12 +123,12 @@ namespace Telerik.Windows.Controls
     /// <summary>Keyboard commands of the grid; the grid moves its current cell on them.</summary>
     public static class RadGridViewCommands
     {
-        public static readonly RoutedUICommand MoveLeft = new RoutedUICommand("MoveLeft", "MoveLeft", typeof(RadGridView));
-        public static readonly RoutedUICommand MoveRight = new RoutedUICommand("MoveRight", "MoveRight", typeof(RadGridView));
-        public static readonly RoutedUICommand MoveUp = new RoutedUICommand("MoveUp", "MoveUp", typeof(RadGridView));
-        public static readonly RoutedUICommand MoveDown = new RoutedUICommand("MoveDown", "MoveDown", typeof(RadGridView));
-        public static readonly RoutedUICommand SelectCurrentUnit = new RoutedUICommand("SelectCurrentUnit", "SelectCurrentUnit", typeof(RadGridView));
-        public static readonly RoutedUICommand BeginEdit = new RoutedUICommand("BeginEdit", "BeginEdit", typeof(RadGridView));
+        public static readonly ICommand MoveLeft = new RoutedUICommand("MoveLeft", "MoveLeft", typeof(RadGridView));
+        public static readonly ICommand MoveRight = new RoutedUICommand("MoveRight", "MoveRight", typeof(RadGridView));
+        public static readonly ICommand MoveUp = new RoutedUICommand("MoveUp", "MoveUp", typeof(RadGridView));
+        public static readonly ICommand MoveDown = new RoutedUICommand("MoveDown", "MoveDown", typeof(RadGridView));
+        public static readonly ICommand SelectCurrentUnit = new RoutedUICommand("SelectCurrentUnit", "SelectCurrentUnit", typeof(RadGridView));
+        public static readonly ICommand BeginEdit = new RoutedUICommand("BeginEdit", "BeginEdit", typeof(RadGridView));
     }
 
     /// <summary>
@@ -192,13 +192,26 @@ namespace Telerik.Windows.Controls
 
         private void OnCellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
-            var editor = e.EditingElement as TextBox;
+            var editor = FindTextBox(e.EditingElement);
             if (editor == null || e.EditAction != DataGridEditAction.Commit || CellValidating == null)
                 return;
             var args = new GridViewCellValidatingEventArgs { Cell = new GridViewCell { DataContext = e.Row.Item }, NewValue = editor.Text };
             CellValidating(this, args);
             editor.ToolTip = args.IsValid ? null : args.ErrorMessage;
             e.Cancel = !args.IsValid;
+        }
+
+        private static TextBox FindTextBox(DependencyObject element)
+        {
+            if (element is TextBox)
+                return (TextBox)element;
+            for (int i = 0; i < System.Windows.Media.VisualTreeHelper.GetChildrenCount(element); i++)
+            {
+                var found = FindTextBox(System.Windows.Media.VisualTreeHelper.GetChild(element, i));
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
 
         private void Move(int columns, int rows)
@@ -211,7 +224,7 @@ namespace Telerik.Windows.Controls
             ScrollIntoView(Items[row]);
         }
 
-        private static void Register(RoutedUICommand command, Action<RadGridView> action)
+        private static void Register(ICommand command, Action<RadGridView> action)
         {
             CommandManager.RegisterClassCommandBinding(typeof(RadGridView), new CommandBinding(command, (s, e) => action((RadGridView)s)));
         }
