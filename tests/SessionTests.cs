@@ -107,11 +107,12 @@ namespace Tests
             using (var done = new ManualResetEventSlim())
             {
                 var seq = new Sequence(true, t => { received = t; done.Set(); }, null, null, null);
-                seq.Add(new RecvFile("no_such.file", Path.GetTempFileName()));
+                seq.Add(new RecvFile("no_such.file", Path.Combine(_folder, "received")));
                 seq.Start();
                 Assert.True(done.Wait(Wait));
             }
             Assert.False(received.Success);
+            Assert.False(File.Exists(Path.Combine(_folder, "received")));
         }
 
         [Fact]

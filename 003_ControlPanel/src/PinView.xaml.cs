@@ -80,6 +80,18 @@ namespace ControlPanel
             SetInputBindings(Content);
         }
 
+        protected override void OnContentRendered(System.EventArgs e)
+        {
+            base.OnContentRendered(e);
+            AppLib.ProductStatistics.LogWindowShow("PinView");
+        }
+
+        protected override void OnClosed(System.EventArgs e)
+        {
+            base.OnClosed(e);
+            AppLib.ProductStatistics.LogWindowClose("PinView");
+        }
+
         private void Window_AccessKeyPressed(object sender, System.Windows.Input.AccessKeyPressedEventArgs e)
         {
             // Access keys fire only when Alt is held or the key is Enter; any other key press is

@@ -113,6 +113,7 @@ namespace AppLib
             IsConnecting = true;
             ConnectionWasInterrupted = false;
             ConnectingStarted?.Invoke();
+            IsBusyChanged?.Invoke(true);
             var culture = Thread.CurrentThread.CurrentUICulture;
             Task.Factory.StartNew(() =>
             {
@@ -128,6 +129,7 @@ namespace AppLib
                         _keepAliveTimer.Start();
                     }
                     IsConnecting = false;
+                    IsBusyChanged?.Invoke(false);
                     ConnectingCompleted?.Invoke(state, error);
                 });
             });
