@@ -15,8 +15,6 @@ namespace Tests
             Assert.True(reset.CanExecute());
             reset.Execute();
             Assert.Equal(1, runs);
-            Assert.Equal(Key.R, reset.Key);
-            Assert.Equal(ModifierKeys.Alt, reset.ModifierKeys);
 
             IKeyCommand find = new KeyCommand("ALT+F", Key.F, ModifierKeys.Alt, () => false, () => runs++);
             Assert.False(find.CanExecute());

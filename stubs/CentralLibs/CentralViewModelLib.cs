@@ -205,9 +205,9 @@ namespace CentralViewModelLib.ConfigAppData
         public Dictionary<string, bool> GroupsDictionary { get; } = new Dictionary<string, bool>();
 
         /// <summary>GroupsDictionary as XML can hold it.</summary>
-        public List<string> ExpandedGroups
+        public string[] ExpandedGroups
         {
-            get { return GroupsDictionary.Select(g => (g.Value ? "1" : "0") + g.Key).ToList(); }
+            get { return GroupsDictionary.Select(g => (g.Value ? "1" : "0") + g.Key).ToArray(); }
             set { foreach (var g in value) GroupsDictionary[g.Substring(1)] = g[0] == '1'; }
         }
 
