@@ -33,6 +33,12 @@ namespace Tests
         [Fact]
         public void AppConfigProviderKeepsSettingsInTheConfigFolder()
         {
+            // The first folder of the config path that is missing now is the one this test creates.
+            string created = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            foreach (string part in new[] { "LiftIntercom", "LiftIntercom", "AppLib" })
+                if (!Directory.Exists(created = Path.Combine(created, part)))
+                    break;
+            bool existed = Directory.Exists(created);
             string folder = CommonSettings.ProgramConfigCompanyAndProductAndAppPath;
             Assert.True(Directory.Exists(folder));
             Assert.StartsWith(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), folder);
@@ -47,6 +53,8 @@ namespace Tests
             finally
             {
                 File.Delete(AppConfigProvider<TestSettings>.FilePath);
+                if (!existed)
+                    Directory.Delete(created, true);
             }
         }
 

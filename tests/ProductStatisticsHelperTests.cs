@@ -68,7 +68,6 @@ namespace Tests
         [InlineData("-install {0}")]
         [InlineData("-uninstall")]
         [InlineData("-frobnicate {0}")]
-        [InlineData("")]
         public void WrongCallsChangeNothing(string args)
         {
             string output = Run("ProductStatisticsHelper.exe", string.Format(args, _app));

@@ -56,16 +56,17 @@ namespace Tests
             return port;
         }
 
-        private Tuple<LnMain.MainState, string> Connect(int port, string user, string password)
+        private Tuple<LnMain.MainState, string> Connect(int port, string user, string password, LnMain lnMain = null)
         {
+            lnMain = lnMain ?? _lnMain;
             Tuple<LnMain.MainState, string> result = null;
             using (var done = new ManualResetEventSlim())
             {
                 Action<LnMain.MainState, string> handler = (state, error) => { result = Tuple.Create(state, error); done.Set(); };
-                _lnMain.ConnectingCompleted += handler;
-                _lnMain.Connect("127.0.0.1", port, user, password);
+                lnMain.ConnectingCompleted += handler;
+                lnMain.Connect("127.0.0.1", port, user, password);
                 Assert.True(done.Wait(Wait), "ConnectingCompleted not raised");
-                _lnMain.ConnectingCompleted -= handler;
+                lnMain.ConnectingCompleted -= handler;
             }
             return result;
         }
@@ -149,12 +150,20 @@ namespace Tests
             _lnMain.DisconnectedByHost += () => hostDisconnects++;
             _lnMain.DisconnectedByUser += () => userDisconnects++;
 
+            // The licence allows one user: a second login is refused until the first one logs out.
+            string config = Path.Combine(_folder, "server.config");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("users=5", "users=1"));
+            var second = new LnMain(new LnTimerFactory()) { RemoteHostSupportedDescription = "SERVER", LocalClientDescription = "CONTROL_PANEL" };
             Connect(StartServer(), "admin", "admin");
+            Assert.Equal(Tuple.Create(LnMain.MainState.NotAutenticated, "license"), Connect(_server.Port, "operator", "operator", second));
             _lnMain.Disconnect();
             Assert.Equal(1, userDisconnects);
             Assert.False(_lnMain.IsConnected);
+            Assert.Null(_lnMain.LoginContext.Username);
+            Assert.True(SpinWait.SpinUntil(() => Connect(_server.Port, "operator", "operator", second).Item1 == LnMain.MainState.Connected, Wait));
+            second.Disconnect();
 
-            Assert.Equal(LnMain.MainState.Connected, Connect(_server.Port, "admin", "admin").Item1);
+            Assert.True(SpinWait.SpinUntil(() => Connect(_server.Port, "admin", "admin").Item1 == LnMain.MainState.Connected, Wait));
             _server.Stop();
             SpinWait.SpinUntil(() => hostDisconnects > 0, Wait);
             Assert.Equal(1, hostDisconnects);

@@ -68,6 +68,8 @@ namespace ControlPanel
         {
             get
             {
+                if (LnMain.LoginContext.Username == null)
+                    return null;
                 return string.Format(SharedStrings.Resources.CurrentUser, LnMain.LoginContext.Username);
             }
         }
@@ -219,6 +221,7 @@ namespace ControlPanel
 
             _lnMain.IsBusyChanged += _lnMain_IsBusyChanged;
             _lnMain.BusyStringChanged += _lnMain_BusyStringChanged;
+            _lnMain.DbStateChanged += CommandManager.InvalidateRequerySuggested;
 
             // TabControl2N raises a static event, so every tab selection in the process is logged
             // for usage statistics.
@@ -451,6 +454,7 @@ namespace ControlPanel
 
         private void _lnMain_BusyStringChanged(string busyString)
         {
+            BusyString = busyString;
         }
 
         /// <summary>
@@ -979,8 +983,8 @@ namespace ControlPanel
 
         bool CanUndoAll()
         {
-            // EntityManagerProxy.Manager must be set. Otherwise this CanExecute throws.
-            return _lnMain.DbCanUndoAll() || ServerViewModelLib.EntityManagerProxy.Manager.CanUndoAll();
+            // EntityManagerProxy.Manager is null until the first login whose version matches.
+            return _lnMain.DbCanUndoAll() || (ServerViewModelLib.EntityManagerProxy.Manager != null && ServerViewModelLib.EntityManagerProxy.Manager.CanUndoAll());
         }
 
         const string _USERS_CSV = "users.csv";
@@ -1001,6 +1005,7 @@ namespace ControlPanel
                     SetConnectView();
                     _OnNavigate(_connectView);
                     ClearLicense();
+                    OnPropertyChanged("CurrentUser");
                     break;
                 default:
                     UnsetConnectView();
@@ -1018,6 +1023,7 @@ namespace ControlPanel
                 _license.Dispose();
                 _license = null;
             }
+            OnPropertyChanged("License");
         }
 
         void ResetStorages()

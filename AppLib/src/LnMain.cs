@@ -62,6 +62,8 @@ namespace AppLib
         public event Action<bool> IsBusyChanged;
         public event Action<string> BusyStringChanged;
         public event Action<bool> DbHasErrorsChanged;
+        /// <summary>The server reported the state of its database (unsaved changes, errors).</summary>
+        public event Action DbStateChanged;
 
         public int DefaultHostPort { get; set; }
         /// <summary>What the peer must call itself in its hello.</summary>
@@ -83,6 +85,7 @@ namespace AppLib
         {
             Mapper = mapper;
             mapper.HasErrorsChanged += errors => Raise(() => DbHasErrorsChanged?.Invoke(errors));
+            mapper.StateChanged += () => Raise(() => DbStateChanged?.Invoke());
         }
 
         public void SetKeepAliveSendingPeriod(int milliseconds)
@@ -113,6 +116,7 @@ namespace AppLib
             IsConnecting = true;
             ConnectionWasInterrupted = false;
             ConnectingStarted?.Invoke();
+            BusyStringChanged?.Invoke(SharedStrings.Resources.ConnectToServer);
             IsBusyChanged?.Invoke(true);
             var culture = Thread.CurrentThread.CurrentUICulture;
             Task.Factory.StartNew(() =>
@@ -242,6 +246,7 @@ namespace AppLib
         private void EndSession()
         {
             IsConnected = false;
+            LoginContext = new LoginContext();
             _keepAliveTimer?.Stop();
             _keepAliveTimer?.Dispose();
             _keepAliveTimer = null;

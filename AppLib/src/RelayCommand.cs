@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using System.Windows.Threading;
 
 namespace AppLib
 {
@@ -50,6 +51,7 @@ namespace AppLib
     public class SynchCommand : RelayCommand
     {
         private bool _running;
+        private readonly Dispatcher _dispatcher = Dispatcher.CurrentDispatcher;
 
         public SynchCommand(Action<object> execute, Predicate<object> canExecute, string name)
             : base(execute, canExecute, name)
@@ -69,9 +71,14 @@ namespace AppLib
             base.Execute(parameter);
         }
 
+        /// <summary>
+        /// Enables the command again; may be called from any thread. WPF is asked to query
+        /// CanExecute again on the thread that made the command.
+        /// </summary>
         public void Reset()
         {
             _running = false;
+            _dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => CommandManager.InvalidateRequerySuggested()));
         }
     }
 }

@@ -17,6 +17,9 @@ namespace pclibCS.Database.Model
         /// <summary>Raised on the connection's thread when the server reports a new error state.</summary>
         public event Action<bool> HasErrorsChanged;
 
+        /// <summary>Raised on the connection's thread whenever the server reports the database state.</summary>
+        public event Action StateChanged;
+
         public bool IsDirty { get; private set; }
         public bool HasErrors { get; private set; }
 
@@ -42,6 +45,7 @@ namespace pclibCS.Database.Model
                 HasErrors = errors;
                 HasErrorsChanged?.Invoke(errors);
             }
+            StateChanged?.Invoke();
         }
 
         /// <summary>Asks the server to save; done gets whether it did.</summary>
