@@ -74,7 +74,10 @@ namespace Tests
         [Fact]
         public void LoginGivesTheUsersRightsAndTheServersVersionFile()
         {
+            string busyString = null;
+            _lnMain.BusyStringChanged += s => busyString = s;
             var result = Connect(StartServer(), "operator", "operator");
+            Assert.Equal(SharedStrings.Resources.ConnectToServer, busyString);
 
             Assert.Equal(LnMain.MainState.Connected, result.Item1);
             Assert.True(_lnMain.IsConnected);
@@ -206,9 +209,11 @@ namespace Tests
             File.WriteAllText(config, File.ReadAllText(config).Replace("dbDirty=0", "dbDirty=1"));
             Connect(StartServer(), "admin", "admin");
             Assert.False(_lnMain.DbIsDirty());
+            int stateReports = 0;
+            _lnMain.DbStateChanged += () => stateReports++;
 
             DpProtocol.GetInstance().DbVersionMatched();
-            Assert.True(SpinWait.SpinUntil(() => _lnMain.DbIsDirty(), Wait));
+            Assert.True(SpinWait.SpinUntil(() => _lnMain.DbIsDirty() && stateReports > 0, Wait));
             Assert.True(_lnMain.DbCanSave());
             Assert.True(_lnMain.DbCanUndoAll());
 

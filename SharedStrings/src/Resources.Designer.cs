@@ -82,6 +82,7 @@ namespace SharedStrings
         public static string FiremanCar { get { return ResourceManager.GetString("FiremanCar", Culture); } }
         public static string FitToPageBody { get { return ResourceManager.GetString("FitToPageBody", Culture); } }
         public static string FitToPageHead { get { return ResourceManager.GetString("FitToPageHead", Culture); } }
+        public static string FwLicense { get { return ResourceManager.GetString("FwLicense", Culture); } }
         public static string FwVersion { get { return ResourceManager.GetString("FwVersion", Culture); } }
         public static string Groups { get { return ResourceManager.GetString("Groups", Culture); } }
         public static string Host { get { return ResourceManager.GetString("Host", Culture); } }

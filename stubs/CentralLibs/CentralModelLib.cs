@@ -174,16 +174,16 @@ namespace CentralModelLib.Repository
     }
 
     /// <summary>
-    /// Base of the repositories that receive a file of the device (through the current
-    /// connection) and read it.
+    /// Receives a file of the device (through the current connection) and reads it; base of the
+    /// repositories.
     /// </summary>
-    public abstract class DeviceFileRepository
+    public class DeviceFileRepository
     {
         private bool _processing;
 
         public bool IsProcessing() { return _processing; }
 
-        protected void Receive(string deviceFile, Action<string> read, Action<bool> done)
+        protected internal void Receive(string deviceFile, Action<string> read, Action<bool> done)
         {
             _processing = true;
             string tmp = Path.GetTempFileName();

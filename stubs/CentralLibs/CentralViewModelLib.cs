@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Xml;
 using AppLib;
 using CentralModelLib.Model;
@@ -50,7 +51,7 @@ namespace CentralViewModelLib
         }
     }
 
-    /// <summary>A camera of the unit; its first setting is its type.</summary>
+    /// <summary>A camera of the unit; its settings are its type, DHCP on (bool) and its IP address.</summary>
     public class CameraModule
     {
         public CameraModule(LnMain lnMain, string name, IEnumerable<ConfigurationItem> config)
@@ -167,16 +168,47 @@ namespace CentralViewModelLib
 
 namespace CentralViewModelLib.Camera
 {
+    /// <summary>The camera's image, received from the device (its file camera.png).</summary>
     public class CameraImageViewModel : ViewModelBase
     {
-        public CameraImageViewModel(CameraModule module) { Module = module; }
+        public const string DeviceImageFile = "camera.png";
+
+        public CameraImageViewModel(CameraModule module)
+        {
+            Module = module;
+            new DeviceFileRepository().Receive(DeviceImageFile, path =>
+            {
+                var image = new BitmapImage();
+                image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.UriSource = new Uri(path);
+                image.EndInit();
+                Image = image;
+                OnPropertyChanged("Image");
+            }, null);
+        }
+
         public CameraModule Module { get; private set; }
+        public ImageSource Image { get; private set; }
     }
 
-    /// <summary>Plays the frames of a recorded message.</summary>
+    /// <summary>
+    /// Plays the frames of a recorded message; the messages are received from the device (its
+    /// file cameramessages.txt, one message a line).
+    /// </summary>
     public class CameraImagePlayerViewModel : ViewModelBase
     {
+        public const string DeviceMessagesFile = "cameramessages.txt";
         private int _frame;
+
+        public CameraImagePlayerViewModel()
+        {
+            new DeviceFileRepository().Receive(DeviceMessagesFile, path =>
+            {
+                foreach (var line in File.ReadLines(path).Where(l => l.Length > 0))
+                    Messages.Add(line);
+            }, null);
+        }
 
         public event Action<int> FrameChanged;
 

@@ -2,9 +2,10 @@
 // console program that speaks pclibCS's wire format on 127.0.0.1. It answers the hello, checks
 // logins against its users file (users.csv: name;password;admin 0|1;rights), answers the licence
 // counts of its config (server.config) or refuses with the reason, serves the files of its folder
-// (act_version.ver, lnlogs.log, hwsetup.xml, deviceinfo.txt), keeps the database state for
-// save and undo, answers keep-alive pings and closes its connections when it stops. It makes no
-// licence key and passes no check.
+// (act_version.ver, lnlogs.log, hwsetup.xml, deviceinfo.txt, camera.png, cameramessages.txt), keeps
+// the database state for save and undo, keeps the HW checking state in hwsetup.xml, answers
+// keep-alive pings and closes its connections when it stops. It makes no licence key and passes
+// no check.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,6 +15,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Xml;
 using pclibCS.Protocol;
 
 namespace LiftServerStandIn
@@ -192,6 +194,11 @@ namespace LiftServerStandIn
                 case "DBOPEN":
                     return DbState();
                 case "HWCHECK":
+                    // Checking on or off; the HW setup served afterwards reports it.
+                    var setup = new XmlDocument();
+                    setup.Load(Path.Combine(_folder, "hwsetup.xml"));
+                    setup.DocumentElement.SetAttribute("checking", fields.Length > 2 && fields[2] == "1" ? "1" : "0");
+                    setup.Save(Path.Combine(_folder, "hwsetup.xml"));
                     return new[] { "OK" };
                 default:
                     return new[] { "FAIL", "unknown request" };
