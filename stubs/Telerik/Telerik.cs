@@ -95,7 +95,13 @@ namespace Telerik.Windows.Data
         /// <summary>The top-level groups, or null when the items are not grouped.</summary>
         public IList<IGroup> Groups
         {
-            get { return _items.Groups?.OfType<CollectionViewGroup>().Select(g => (IGroup)new GroupingImpl<object, object>(g.Name, g.Items)).ToList(); }
+            get { return _items.Groups?.OfType<CollectionViewGroup>().Select(ToGroup).ToList(); }
+        }
+
+        /// <summary>A group of the items' view as IGroup, its name the key.</summary>
+        internal static IGroup ToGroup(CollectionViewGroup group)
+        {
+            return new GroupingImpl<object, object>(group.Name, group.Items);
         }
     }
 }
@@ -298,9 +304,12 @@ namespace Telerik.Windows.Controls
         protected override void OnItemsSourceChanged(System.Collections.IEnumerable oldValue, System.Collections.IEnumerable newValue)
         {
             base.OnItemsSourceChanged(oldValue, newValue);
-            _filtering = false;
-            if (FilterDescriptors.Count > 0 || Columns.Any(c => c.ColumnFilterDescriptor.DistinctFilter.Count > 0))
+            // The new view has its own filter, which the grid's filters are applied on top of again.
+            if (_filtering)
+            {
+                _filtering = false;
                 ApplyFilters();
+            }
         }
 
         protected override void OnCurrentCellChanged(EventArgs e)
@@ -594,7 +603,7 @@ namespace Telerik.Windows.Controls.GridView
             get
             {
                 var group = DataContext as CollectionViewGroup;
-                return group == null ? null : new GroupingImpl<object, object>(group.Name, group.Items);
+                return group == null ? null : DataItemCollection.ToGroup(group);
             }
         }
     }
