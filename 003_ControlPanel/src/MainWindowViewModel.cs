@@ -614,6 +614,10 @@ namespace ControlPanel
                                 File.Delete(tmp);
                             }
                         }
+                        else
+                        {
+                            File.Delete(tmp);
+                        }
 
                         // ForcedLogout makes CheckIfDisconnect skip its confirmation, and that
                         // method then clears the flag.
@@ -683,7 +687,10 @@ namespace ControlPanel
             _ConnectCmd = new RelayCommand(
                 (param) =>
                 {
-                    SetState(MainWindowState.Connect);
+                    // The connect page is already shown while not connected; showing it again
+                    // would attach its handlers twice and reload the settings over the user's entries.
+                    if (_state != MainWindowState.Connect)
+                        SetState(MainWindowState.Connect);
                 },
                 (param) => CanConnect(),
                 "Connect");
@@ -967,7 +974,9 @@ namespace ControlPanel
             // connection still reports changes to undo.
             if (new ConfirmWindow().ShowDialog(System.Windows.Application.Current.MainWindow, SharedStrings.Resources.UndoAll, SharedStrings.Resources.UndoAllConfirm).Value == true)
             {
-                ServerViewModelLib.EntityManagerProxy.Manager.UndoAll();
+                // The manager is null until the first login whose version matches.
+                if (ServerViewModelLib.EntityManagerProxy.Manager != null)
+                    ServerViewModelLib.EntityManagerProxy.Manager.UndoAll();
                 if (_lnMain.DbCanUndoAll())
                 {
                     IsBusyWindow.IsBusy = true;
