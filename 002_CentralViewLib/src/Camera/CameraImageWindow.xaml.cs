@@ -31,6 +31,8 @@ namespace CentralViewLib.Camera
 		protected override void OnClosed( EventArgs e )
 		{
 			base.OnClosed( e );
+			module.LnMain.DisconnectedByHost -= LnMain_DisconnectedByHost;
+			module.LnMain.DisconnectedByUser -= LnMain_DisconnectedByHost;
 			AppLib.ProductStatistics.LogWindowClose( "CameraImageWindow" );
 		}
 

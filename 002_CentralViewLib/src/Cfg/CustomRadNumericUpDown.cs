@@ -18,15 +18,20 @@ namespace CentralViewLib.Cfg
 
     public CustomRadNumericUpDown()
     {
-      // A fresh NumberFormatInfo with an empty group separator, so values like 12345 show with no
-      // thousands separator.
-      this.NumberFormatInfo = new System.Globalization.NumberFormatInfo();
+      // A copy of the user's number format with an empty group separator, so values like 12345
+      // show with no thousands separator.
+      this.NumberFormatInfo = (System.Globalization.NumberFormatInfo)System.Globalization.CultureInfo.CurrentCulture.NumberFormat.Clone();
       this.NumberFormatInfo.NumberGroupSeparator = "";
+      // The spin buttons are watched through a static table that holds them and this control,
+      // so they are released while the control is unloaded.
+      this.Loaded += (sender, args) => this.WatchSpinButtons(true);
+      this.Unloaded += (sender, args) => this.WatchSpinButtons(false);
     }
 
     public override void OnApplyTemplate()
     {
       base.OnApplyTemplate();
+      this.WatchSpinButtons(false);
 
       this.up = this.GetTemplateChild("increase") as RepeatButton;
       this.dw = this.GetTemplateChild("decrease") as RepeatButton;
@@ -35,15 +40,31 @@ namespace CentralViewLib.Cfg
       this.row = GetControl<GridViewRow>();
       this.grid = GetControl<RadGridView>();
        
+      this.WatchSpinButtons(true);
+    }
+
+    private void WatchSpinButtons(bool watch)
+    {
       // Watching IsMouseOver on the spin buttons puts the row into edit mode as soon as the
       // pointer reaches them, so the first click changes the value.
       var d =  DependencyPropertyDescriptor.FromProperty(UIElement.IsMouseOverProperty, typeof(RepeatButton));
 
-      if (d != null)
+      if (d != null && this.up != null && this.dw != null)
       {
-        d.AddValueChanged(this.up, (sender, args) => { this.SetFocus(); });
-        d.AddValueChanged(this.dw, (sender, args) => { this.SetFocus(); });
+        // Removed first so a handler is never added twice.
+        d.RemoveValueChanged(this.up, this.SpinButtonMouseOverChanged);
+        d.RemoveValueChanged(this.dw, this.SpinButtonMouseOverChanged);
+        if (watch)
+        {
+          d.AddValueChanged(this.up, this.SpinButtonMouseOverChanged);
+          d.AddValueChanged(this.dw, this.SpinButtonMouseOverChanged);
+        }
       }
+    }
+
+    private void SpinButtonMouseOverChanged(object sender, System.EventArgs args)
+    {
+      this.SetFocus();
     }
 
 

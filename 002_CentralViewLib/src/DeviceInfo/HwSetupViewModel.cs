@@ -295,7 +295,7 @@ namespace CentralViewLib.DeviceInfo
                 },
                 (a =>
                  devInfoRepo.DeviceInfo.FwVersion.app_version_major >= 2 &&
-                 !(devInfoRepo.DeviceInfo.FwVersion.rel_version_branch_num < 5)), "StartCheckingActualSetupCmd");
+                 !(devInfoRepo.DeviceInfo.FwVersion.rel_version_branch_num < 5) && !repo.CheckingActualHwStateActive), "StartCheckingActualSetupCmd");
 
             EndCheckingActualSetupCmd = new RelayCommand(p =>
                 {

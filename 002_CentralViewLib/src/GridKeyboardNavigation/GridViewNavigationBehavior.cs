@@ -85,8 +85,8 @@ namespace GridKeyboardNavigation
 			if (this.AssociatedObject.CurrentCell != null)
 			{
 				// Still on a non-editable cell means there was nowhere editable to go, so focus
-				// returns to where it started.
-				if (this.AssociatedObject.CurrentCell.IsEnabled == false || this.AssociatedObject.CurrentCell.Column.IsReadOnly == true)
+				// returns to where it started, if there was a current cell then.
+				if (oldCurrentCell != null && (this.AssociatedObject.CurrentCell.IsEnabled == false || this.AssociatedObject.CurrentCell.Column.IsReadOnly == true))
 				{
 					this.AssociatedObject.CurrentCellInfo = new GridViewCellInfo(oldCurrentCell);
 					oldCurrentCell.Focus();
@@ -181,7 +181,7 @@ namespace GridKeyboardNavigation
 
 				// The edit state is checked when the queued action runs, since focus can come
 				// before editing starts.
-				if (this.AssociatedObject.CurrentCell.IsInEditMode)
+				if (this.AssociatedObject.CurrentCell != null && this.AssociatedObject.CurrentCell.IsInEditMode)
 				{
 					System.Windows.FrameworkElement editingElement = this.AssociatedObject.CurrentCell.GetEditingElement() as FrameworkElement;
 					if (editingElement != null)

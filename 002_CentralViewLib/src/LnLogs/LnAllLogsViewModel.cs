@@ -788,7 +788,7 @@ namespace CentralViewLib.LnLogs
             // repository.
             OnLogRecordsAdded();
 
-            TimestampFormatProp = TimestampFormat.HHMMSS;
+            TimestampFormatProp = _logsSettingsModel.TimestampFormat;
         }
 
         /// <summary>
@@ -838,10 +838,20 @@ namespace CentralViewLib.LnLogs
                 Thread.CurrentThread.CurrentCulture = (CultureInfo)culture;
                 Thread.CurrentThread.CurrentUICulture = (CultureInfo)culture;
 
-                _logsRepository.LoadFromFile(fileName);
-                LogsAreLoaded = true;
-                // Ends the busy state started before the task.
-                _lnMain.AsyncFuncDone();
+                try
+                {
+                    _logsRepository.LoadFromFile(fileName);
+                    LogsAreLoaded = true;
+                }
+                catch (Exception ex)
+                {
+                    ErrorWindow.ShowDialogStaticAsync(_Window, LnApp.AppName, ex.Message, "");
+                }
+                finally
+                {
+                    // Ends the busy state started before the task.
+                    _lnMain.AsyncFuncDone();
+                }
             }, Thread.CurrentThread.CurrentCulture);
         }
 
@@ -1054,7 +1064,7 @@ namespace CentralViewLib.LnLogs
         /// </summary>
         private void SetActTimes()
         {
-            if (_logs.Count < 2)
+            if (_logs.Count == 0)
             {
                 ActLogsStartTimeProp = new DateTime();
                 ActLogsEndTimeProp = new DateTime();
@@ -1259,13 +1269,17 @@ namespace CentralViewLib.LnLogs
         {
             // NewLnLogs holds the whole repository list, not just the new records. Only the
             // entries past the current count are wrapped. For example, with 10 records shown and
-            // 15 in the event, indices 10 to 14 are added.
-            for (int index = _logs.Count; index < e.NewLnLogs.Count; index++)
-            {
-                _logs.Add(new LnLogRecordViewModel(e.NewLnLogs[index]));
-            }
+            // 15 in the event, indices 10 to 14 are added. The view's list is changed on the UI
+            // thread only, where the view enumerates it.
             // ReSharper disable once AccessToDisposedClosure
-            _Window.Dispatcher.Invoke(DispatcherPriority.Send, (Action)(() => OnLogRecordsAdded()));
+            _Window.Dispatcher.Invoke(DispatcherPriority.Send, (Action)(() =>
+            {
+                for (int index = _logs.Count; index < e.NewLnLogs.Count; index++)
+                {
+                    _logs.Add(new LnLogRecordViewModel(e.NewLnLogs[index]));
+                }
+                OnLogRecordsAdded();
+            }));
         }
 
         /// <summary>
@@ -1290,6 +1304,7 @@ namespace CentralViewLib.LnLogs
             // remove event handler
             _logsRepository.LnLogRecordsAdded -= new EventHandler<LnLogsAddedEventArgs>(_logsRepository_LnLogRecordAdded);
             _logsRepository.LnLogRecordsCleared -= new EventHandler<EventArgs>(_logsRepository_LnLogRecordsCleared);
+            _logsSettingsRepository.RepoChanged -= new EventHandler<RepositoryResultEventArgs>(infoRepoChanged);
             base.OnDispose();
         }
 
